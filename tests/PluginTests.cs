@@ -69,10 +69,11 @@ public class PluginTests
     {
         Plugin.ChargeCostMultiplier.Value = 2f;
         Plugin.CrystalPriceMultiplier.Value = 1.5f;
+        Action bothPatches = () => { StartStation(); CrystalPrice(7f); };
         Plugin.EnableLogging.Value = false;
-        Assert.Empty(Capture(() => { StartStation(); CrystalPrice(7f); }));
+        Assert.Empty(Capture(bothPatches));
         Plugin.EnableLogging.Value = true;
-        var output = Capture(() => { StartStation(); CrystalPrice(7f); });
+        var output = Capture(bothPatches);
         Assert.Contains("chargeCost Original:10,Result:5", output);
         Assert.Contains("price Original:7,Result:11", output);
         Plugin.CrystalPriceMultiplier.Value = 1f;
